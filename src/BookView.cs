@@ -4,7 +4,7 @@ using System.Threading;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using SharpCompress.Common;
-using SharpCompress.Reader;
+using SharpCompress.Readers;
 
 using Sce.Pss.Core;
 using Sce.Pss.Core.Environment;
@@ -14,11 +14,6 @@ using Sce.Pss.Core.Input;
 using Sce.Pss.HighLevel.UI;
 using Sce.Pss.HighLevel.GameEngine2D;
 using Sce.Pss.HighLevel.GameEngine2D.Base;
-
-using ComicGo.Global.IO;
-using ComicGo.Media.ZIP;
-using ComicGo.Media.RAR;
-using ComicGo.Media.SZ;
 
 namespace ComicGo
 {

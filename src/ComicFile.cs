@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SharpCompress.Common;
-using SharpCompress.Writer;
+using SharpCompress.Writers;
 using System.IO;
-using Sce.Pss.Core.Io;
 namespace ComicGo {
     public class ComicFile {
         private bool isBusy = false;

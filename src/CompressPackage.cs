@@ -3,10 +3,10 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using SharpCompress.Common;
-using SharpCompress.Reader;
-using SharpCompress.Archive;
-using SharpCompress.Archive.Rar;
-using SharpCompress.Archive.Zip;
+using SharpCompress.Readers;
+using SharpCompress.Archives;
+using SharpCompress.Archives.Rar;
+using SharpCompress.Archives.Zip;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.GZip;
 
@@ -102,12 +102,12 @@ namespace ComicGo
 			List<string> flist = new List<string>();
 			try{
 				Stream stream = File.OpenRead(filePath);
-				IReader reader = ReaderFactory.Open(stream, Options.KeepStreamsOpen);
-				while(reader.MoveToNextEntry())  
+				IArchive archive = ArchiveFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = true });
+				foreach(var archiveEntry in archive.Entries)  
 				{  
-					if(!reader.Entry.IsDirectory){
+					if(!archiveEntry.IsDirectory){
 						// 文件名
-						string fileName = reader.Entry.FilePath;
+						string fileName = archiveEntry.Key;
 						// 根据文件扩展名判断是否是图片
 						if(Regex.IsMatch(Path.GetExtension(fileName),@"^(.jpg|.bmp|.gif|.png)$", RegexOptions.IgnoreCase)){
 							flist.Add(fileName);
@@ -115,7 +115,7 @@ namespace ComicGo
 					}  
 				}  
 				
-				reader.Dispose();
+				archive.Dispose();
 				stream.Close();
 			}catch(Exception ex){
 				Console.WriteLine("ERROR: " + ex.Message);
@@ -142,7 +142,7 @@ namespace ComicGo
 				{
 					if(!archiveEntry.IsDirectory){
 						// 文件名
-						string fileName = archiveEntry.FilePath;
+						string fileName = archiveEntry.Key;
 						// 根据文件扩展名判断是否是图片
 						if(Regex.IsMatch(Path.GetExtension(fileName),@"^(.jpg|.bmp|.gif|.png)$", RegexOptions.IgnoreCase)){
 							flist.Add(fileName);
@@ -211,14 +211,14 @@ namespace ComicGo
 			List<string> flist = new List<string>();
 			try{
 				Stream stream = File.OpenRead(filePath);
-				ZipArchive archive = ZipArchive.Open(stream, null);
+				ZipArchive archive = ZipArchive.Open(stream);
 				Console.WriteLine("ZipArchive.Open()");
 				foreach(var archiveEntry in archive.Entries)
 				{
 					Console.WriteLine("1");
 					if(!archiveEntry.IsDirectory && archiveEntry.Size >= 0){
 						// 文件名
-						string fileName = archiveEntry.FilePath;
+						string fileName = archiveEntry.Key;
 						// 根据文件扩展名判断是否是图片
 						if(Regex.IsMatch(Path.GetExtension(fileName),@"^(.jpg|.bmp|.gif|.png)$", RegexOptions.IgnoreCase)){
 							flist.Add(fileName);
@@ -329,13 +329,13 @@ namespace ComicGo
 			{
 				if(!archiveEntry.IsDirectory){
 					// 文件名
-					string fileName = archiveEntry.FilePath;
+					string fileName = archiveEntry.Key;
 					if( fileName == filename){
 						try{
 							Console.WriteLine("@@streamSize:"+archiveEntry.Size);
 							string path = GlobalSetting.CachePath + Path.GetFileName(filename);
 							// 文件将写入至缓存目录下
-							archiveEntry.WriteToFile(path, ExtractOptions.Overwrite); 
+							archiveEntry.WriteToFile(path, new ExtractionOptions { Overwrite = true }); 
 							byte[] buffer = File.ReadAllBytes(path);
 							// 读取完毕后从硬盘中删除该文件
 							if (File.Exists(path)) {
@@ -371,12 +371,12 @@ namespace ComicGo
 			try{
 				Stream stream = File.OpenRead(filePath);
 				
-				SharpCompress.Reader.Rar.RarReader reader = SharpCompress.Reader.Rar.RarReader.Open(stream, Options.LookForHeader);
+				SharpCompress.Readers.Rar.RarReader reader = SharpCompress.Readers.Rar.RarReader.Open(stream, new ReaderOptions { LookForHeader = true, LeaveStreamOpen = false });
 				while(reader.MoveToNextEntry()){
 					var archiveEntry = reader.Entry;
 					if(!archiveEntry.IsDirectory){
 						// 文件名
-						string fileName = archiveEntry.FilePath;
+						string fileName = archiveEntry.Key;
 						if( fileName == filename){
 							string path = GlobalSetting.CachePath + Path.GetFileName(filename);
 							Stream fs = File.Create(path);
@@ -414,19 +414,19 @@ namespace ComicGo
 		public byte[] UnCompress(string filename, string newFilename=""){
 			
 			Stream stream = File.OpenRead(filePath);
-			IReader reader = ReaderFactory.Open(stream, Options.None);
+			IArchive archive = ArchiveFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = false });
 			
 			MemoryStream ms = new MemoryStream ();
 			
-			while(reader.MoveToNextEntry())  
+			foreach(var archiveEntry in archive.Entries)  
 			{  
-				if(!reader.Entry.IsDirectory && reader.Entry.Size>=0 && reader.Entry.FilePath==filename){
+				if(!archiveEntry.IsDirectory && archiveEntry.Size>=0 && archiveEntry.Key==filename){
 					// try catch 用于捕获解压文件中相应文件无法找到异常
 					try{ 
 						
 						string path = GlobalSetting.CachePath + Path.GetFileName(filename);
 
-						reader.WriteEntryTo(path);
+						archiveEntry.WriteToFile(path);
 						
 						byte[] buffer = File.ReadAllBytes(path);
 						// 读取完毕后从硬盘中删除该文件

@@ -15,7 +15,7 @@ using System.Linq;
 
 using System.Text.RegularExpressions;
 using SharpCompress;
-using SharpCompress.Archive;
+using SharpCompress.Archives;
 using SharpCompress.Common;
 using ICSharpCode.SharpZipLib.Zip;
 

@@ -5,9 +5,6 @@ using Sce.Pss.Core.Input;
 using Sce.Pss.HighLevel.UI;
 using Sce.Pss.HighLevel.GameEngine2D;
 using Sce.Pss.HighLevel.GameEngine2D.Base;
-using ComicGo.GDevLib;
-using GDevLib.Asset;
-using GDevLib.Vision;
 
 namespace ComicGo
 {

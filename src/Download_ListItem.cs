@@ -615,7 +615,7 @@ namespace ComicGo
 			Download_ListItem listItem = (Download_ListItem)item.Parent;
 			
 			State = DownloadState.Cancel;
-			if(scene.State == DownloadFiles.DownloadState.Start) {
+			if(scene.State == DownloadFiles.DownloadState.Queue) {
 				if(scene.nowDownloadItem != null&& scene.nowDownloadItem.Index == listItem.Index) {
 					scene.CancelDownload(scene.nowDownloadItem, DownloadState.Cancel);
 				}

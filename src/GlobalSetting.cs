@@ -10,7 +10,7 @@
 using System;
 using System.IO;
 using System.Collections;
-using SharpCompress.Archive;
+using SharpCompress.Archives;
 
 using Sce.Pss.Core;
 using Sce.Pss.Core.Audio;
@@ -18,7 +18,6 @@ using Sce.Pss.Core.Environment;
 using Sce.Pss.Core.Graphics;
 using Sce.Pss.Core.Imaging;
 using Sce.Pss.Core.Input;
-using Sce.Pss.Core.Web;
 
 namespace ComicGo
 {

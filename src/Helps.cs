@@ -15,7 +15,7 @@ using System.Xml.XPath;
 
 namespace ComicGo
 {
-	public partial class Helps : Scene
+	public partial class Helps : Sce.Pss.HighLevel.UI.Scene
 	{
 		int pagePanelNum = 6;
 		

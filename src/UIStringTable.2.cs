@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Sce.Pss.Core;
-using Sce.Pss.Core.IO;
-using GDevLib.Config;
 using ComicGo;
 
 namespace ComicGo
