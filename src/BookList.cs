@@ -626,6 +626,7 @@ namespace ComicGo
 					+ " / " + UIStringTable.Get(UIStringID.Last_Read_Date) + ":" + lastRead;
 				
 				BookItem.Info = info;
+				BookItem.ChangeCover(FileList[item.Index].Cover);
 				BookItem.StartManage = this.StartManage;
 			}
 		}
@@ -792,13 +793,10 @@ namespace ComicGo
 				if (Regex.IsMatch (rightlist, "^(.zip|.rar|.7z|.epub|.ini)$", RegexOptions.IgnoreCase)) {
 					isExist = false;
 					
-					if (rightlist == ".ini") {
-						for (int index = 0; index < comicFile.Count; ++index) {							
-							if (Path.GetFileName(comicFile[index].FileName) == Path.GetFileNameWithoutExtension(temp)){
-								isExist = true;
-								break;
-							}
-							
+					for (int index = 0; index < comicFile.Count; ++index) {
+						if (Path.GetFileName(comicFile[index].FileName) == (rightlist == ".ini" ? Path.GetFileNameWithoutExtension(temp) : temp)){
+							isExist = true;
+							break;
 						}
 					}
 					

@@ -678,7 +678,7 @@ namespace ComicGo
 				popDialog.Title.Text = UIStringTable.Get (UIStringID.File_Open_Failed);
 				popDialog.Desc.Text =UIStringTable.Get (UIStringID.Can_not_found_Image_files);
 				popDialog.Show ();
-				return false;
+				return true;
 			}
 
 

@@ -56,7 +56,6 @@ namespace ComicGo {
             //只有壓縮檔存在設定檔不存在
             if (FileExist && !SettingExist) {
                 buildRelatedFiles();
-                return;
             }
             //全部存在時，讀入設定檔
             loadFileSetting();

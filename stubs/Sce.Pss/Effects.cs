@@ -272,20 +272,19 @@ namespace Sce.Pss.HighLevel.UI
 
 	public class FlickGestureDetector : GestureDetector
 	{
-		TouchEvent start, previous;
+		TouchEvent start, last;
 		public event EventHandler<FlickEventArgs> FlickDetected;
+		/// <summary>A drag whose average speed, from its start to its last move, is over 500 pixels a second.</summary>
 		internal override void OnTouch(TouchEvent touch, Widget owner)
 		{
-			if (touch.Type == TouchEventType.Down) { start = previous = fingers.Count == 1 ? touch : null; return; }
+			if (touch.Type == TouchEventType.Down) { start = last = fingers.Count == 1 ? touch : null; return; }
 			if (start == null || fingers.Count > 1 || touch.FingerID != start.FingerID) { start = null; return; }
-			if (touch.Type == TouchEventType.Up) {
-				var speed = (touch.WorldPosition - previous.WorldPosition) * (float)(1000 / System.Math.Max(1, touch.Time - previous.Time));
-				if ((touch.WorldPosition - start.WorldPosition).Length() > 20 && speed.Length() > 500)
-					FlickDetected?.Invoke(this, new FlickEventArgs { Speed = speed });
-				start = null;
-				return;
-			}
-			if (touch.WorldPosition != previous.WorldPosition) previous = touch;
+			if (touch.WorldPosition != last.WorldPosition) last = touch;
+			if (touch.Type != TouchEventType.Up) return;
+			var speed = (last.WorldPosition - start.WorldPosition) * (float)(1000 / System.Math.Max(1, last.Time - start.Time));
+			if ((touch.WorldPosition - start.WorldPosition).Length() > 20 && speed.Length() > 500)
+				FlickDetected?.Invoke(this, new FlickEventArgs { Speed = speed });
+			start = null;
 		}
 	}
 

@@ -29,6 +29,7 @@ namespace Sce.Pss
 
 		static Host()
 		{
+			Console.OutputEncoding = new UTF8Encoding(false);
 			var reader = new Thread(() => {
 				string line;
 				while ((line = Console.In.ReadLine()) != null) lines.Add(line);
