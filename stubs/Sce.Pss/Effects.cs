@@ -237,7 +237,7 @@ namespace Sce.Pss.HighLevel.UI
 			if (down == null || touch.FingerID != down.FingerID) return;
 			if ((touch.WorldPosition - down.WorldPosition).Length() > 20) cancelled = true;
 			if (touch.Type != TouchEventType.Up) return;
-			if (!cancelled && touch.Time - down.Time < 500)
+			if (!cancelled && touch.Time - down.Time < 1000)
 				TapDetected?.Invoke(this, new TapEventArgs(owner, touch.WorldPosition, touch.WorldPosition - owner.AbsolutePosition));
 			down = null;
 		}

@@ -60,6 +60,19 @@ namespace ComicGo.Tests
 				.Split(new[] { "== " }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
+		/// <summary>The script line that taps the list item titled so on the screen.</summary>
+		public static string TapItem(string screen, string title)
+		{
+			var line = screen.Split('\n').First(l => l.Contains("Label title \"" + title + "\""));
+			return "tap 400 " + (int.Parse(line.Split('[')[1].Split(',')[1].Split(' ')[0]) + 20);
+		}
+
+		/// <summary>Starts the program on these books, waits for the list and opens the book titled so.</summary>
+		public static string OpenBook(string title, string script)
+		{
+			return Run("wait 2500; screen; " + TapItem(Screens(Run("wait 2500; screen"))[0], title) + "; wait 2500; " + script);
+		}
+
 		public static string Setting(string key)
 		{
 			return XMLHelper.XmlHelper.ReadXmlKey(Path("Setting.xml"), "/GlobalSetting/" + key);
