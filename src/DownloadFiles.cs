@@ -263,9 +263,6 @@ namespace ComicGo
 	{
 		set{ 
 			monitorDownloadTimeout = value;
-			if((value) && DownloadErrorRetry < DownloadErrorRetryMax) {
-				DownloadErrorRetry = DownloadErrorRetryMax;
-			}
 		}
 		get{ return monitorDownloadTimeout; }
 	}
@@ -650,6 +647,7 @@ namespace ComicGo
 								listItemState[item.Index] = item.State;								
 								isDownloading = true;
 
+								DownloadErrorRetry = DownloadErrorRetryMax;
 								StartDownload(item);
 							}
 							break;
