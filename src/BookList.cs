@@ -413,6 +413,7 @@ namespace ComicGo
 			if (Busy == true) {
 				return;
 			}	
+			Busy = true;
 			AsyncRefreshFileListHandler refreshHandler = new AsyncRefreshFileListHandler(RefreshFileList);
 			refreshHandler.BeginInvoke(new AsyncCallback(RefreshFileListComplete), new object());
 		}
