@@ -14,7 +14,7 @@ namespace ComicGo.Tests
 	/// <summary>File Transfer (J14-J16) against HTTP servers the tests start on 127.0.0.1.</summary>
 	public class TransferTests
 	{
-		const string Open = "wait 2500; tap 914 503; wait 800; tap 600 286; wait 1500; ";
+		const string Open = "wait 3500; tap 914 503; wait 800; tap 600 286; wait 1500; ";
 		const string Ok = "tap 480 400; wait 600; ";
 
 		static string GetList(string address) { return "tap 400 510; type " + address + "; tap 850 510; wait 1500; "; }
