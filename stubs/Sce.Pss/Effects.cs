@@ -202,7 +202,7 @@ namespace Sce.Pss.HighLevel.UI
 
 	public class FlickEventArgs : EventArgs
 	{
-		/// <summary>Pixels a second at release.</summary>
+		/// <summary>Pixels a second, from the finger's down to its release.</summary>
 		public Vector2 Speed { get; internal set; }
 	}
 
@@ -272,20 +272,18 @@ namespace Sce.Pss.HighLevel.UI
 
 	public class FlickGestureDetector : GestureDetector
 	{
-		TouchEvent start, previous;
+		TouchEvent start;
 		public event EventHandler<FlickEventArgs> FlickDetected;
 		internal override void OnTouch(TouchEvent touch, Widget owner)
 		{
-			if (touch.Type == TouchEventType.Down) { start = previous = fingers.Count == 1 ? touch : null; return; }
+			if (touch.Type == TouchEventType.Down) { start = fingers.Count == 1 ? touch : null; return; }
 			if (start == null || fingers.Count > 1 || touch.FingerID != start.FingerID) { start = null; return; }
 			if (touch.Type == TouchEventType.Up) {
-				var speed = (touch.WorldPosition - previous.WorldPosition) * (float)(1000 / System.Math.Max(1, touch.Time - previous.Time));
+				var speed = (touch.WorldPosition - start.WorldPosition) * (float)(1000 / System.Math.Max(1, touch.Time - start.Time));
 				if ((touch.WorldPosition - start.WorldPosition).Length() > 20 && speed.Length() > 500)
 					FlickDetected?.Invoke(this, new FlickEventArgs { Speed = speed });
 				start = null;
-				return;
 			}
-			if (touch.WorldPosition != previous.WorldPosition) previous = touch;
 		}
 	}
 
