@@ -202,7 +202,7 @@ namespace Sce.Pss.HighLevel.UI
 
 	public class FlickEventArgs : EventArgs
 	{
-		/// <summary>Pixels a second at release.</summary>
+		/// <summary>Pixels a second, from the finger's down to its release.</summary>
 		public Vector2 Speed { get; internal set; }
 	}
 
@@ -272,19 +272,19 @@ namespace Sce.Pss.HighLevel.UI
 
 	public class FlickGestureDetector : GestureDetector
 	{
-		TouchEvent start, last;
+		TouchEvent start;
 		public event EventHandler<FlickEventArgs> FlickDetected;
-		/// <summary>A drag whose average speed, from its start to its last move, is over 500 pixels a second.</summary>
+		/// <summary>A drag whose average speed, from the finger's down to its release, is over 500 pixels a second.</summary>
 		internal override void OnTouch(TouchEvent touch, Widget owner)
 		{
-			if (touch.Type == TouchEventType.Down) { start = last = fingers.Count == 1 ? touch : null; return; }
+			if (touch.Type == TouchEventType.Down) { start = fingers.Count == 1 ? touch : null; return; }
 			if (start == null || fingers.Count > 1 || touch.FingerID != start.FingerID) { start = null; return; }
-			if (touch.WorldPosition != last.WorldPosition) last = touch;
-			if (touch.Type != TouchEventType.Up) return;
-			var speed = (last.WorldPosition - start.WorldPosition) * (float)(1000 / System.Math.Max(1, last.Time - start.Time));
-			if ((touch.WorldPosition - start.WorldPosition).Length() > 20 && speed.Length() > 500)
-				FlickDetected?.Invoke(this, new FlickEventArgs { Speed = speed });
-			start = null;
+			if (touch.Type == TouchEventType.Up) {
+				var speed = (touch.WorldPosition - start.WorldPosition) * (float)(1000 / System.Math.Max(1, touch.Time - start.Time));
+				if ((touch.WorldPosition - start.WorldPosition).Length() > 20 && speed.Length() > 500)
+					FlickDetected?.Invoke(this, new FlickEventArgs { Speed = speed });
+				start = null;
+			}
 		}
 	}
 
