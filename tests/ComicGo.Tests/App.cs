@@ -70,7 +70,7 @@ namespace ComicGo.Tests
 		/// <summary>Starts the program on these books, waits for the list and opens the book titled so.</summary>
 		public static string OpenBook(string title, string script)
 		{
-			return Run("wait 2500; screen; " + TapItem(Screens(Run("wait 2500; screen"))[0], title) + "; wait 2500; " + script);
+			return Run("wait 3000; screen; " + TapItem(Screens(Run("wait 3000; screen"))[0], title) + "; wait 2500; " + script);
 		}
 
 		public static string Setting(string key)

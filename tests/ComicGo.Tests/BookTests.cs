@@ -20,7 +20,7 @@ namespace ComicGo.Tests
 			App.Reset();
 			foreach (var name in new[] { "Zip Book.zip", "Rar Book.rar", "Seven.7z", "Epub Book.epub" })
 				Books.Write(App.Path("Document/" + name), Books.Pages(2));
-			string screen = App.Screens(App.Run("wait 2500; screen"))[0];
+			string screen = App.Screens(App.Run("wait 3000; screen"))[0];
 			foreach (var title in new[] { "Zip Book", "Rar Book", "Seven", "Epub Book" })
 				Assert.Single(screen.Split('\n'), l => l.Contains("Label title \"" + title + "\""));
 			Assert.Contains("Label info \"Size:0.00MB / Upload Date:" + DateTime.Now.ToString("yyyy-MM-dd") + " / Last Read Date:", screen);

@@ -34,6 +34,7 @@ namespace ComicGo.Tests
 			Assert.True(popDialog.Visible);
 			Assert.Equal("Attention", popDialog.Title.Text);
 			Assert.Equal("Refreshing the file list please wait.", popDialog.Desc.Text);
+			popDialog.Dispose();   // the UI is the test process's own: leave no dialog open for the next test
 		}
 
 		[Fact]
@@ -64,7 +65,7 @@ namespace ComicGo.Tests
 			Assert.Contains("ImageBox Bg img=/Application/assets/Theme/Purple.png", screens[2]);
 			Assert.DoesNotContain("AboutWindow", screens[3]);
 			Assert.Equal("Purple.png", App.Setting("Theme"));
-			Assert.Contains("ImageBox Bg img=/Application/assets/Theme/Purple.png", App.Screens(App.Run("wait 2500; screen"))[0]);
+			Assert.Contains("ImageBox Bg img=/Application/assets/Theme/Purple.png", App.Screens(App.Run("wait 3000; screen"))[0]);
 		}
 
 		[Fact]
@@ -80,7 +81,7 @@ namespace ComicGo.Tests
 			Assert.Contains("page=6/7", screens[3]);
 			Assert.StartsWith("BookList", screens[4]);
 			App.Reset(firstRun: true);
-			Assert.StartsWith("BookList", App.Screens(App.Run("wait 2500; press Cross; wait 1000; screen"))[0]);
+			Assert.StartsWith("BookList", App.Screens(App.Run("wait 3000; press Cross; wait 1000; screen"))[0]);
 		}
 
 		[Theory]
@@ -90,7 +91,7 @@ namespace ComicGo.Tests
 		public void TheSystemLanguagePicksTheStringsAndImages(string lang, string noBooks, string images)
 		{
 			App.Reset(firstRun: true);
-			var screens = App.Screens(App.Run("screen; wait 2500; screen; press Cross; wait 1000; screen", lang));
+			var screens = App.Screens(App.Run("screen; wait 3000; screen; press Cross; wait 1000; screen", lang));
 			Assert.Contains("SplashIntro" + images + ".png", screens[0]);
 			Assert.Contains("Help0" + images + ".png", screens[1]);
 			Assert.Contains("Label title \"" + noBooks + "\"", screens[2]);

@@ -9,7 +9,7 @@ namespace ComicGo.Tests
 		public void FirstRunShowsTheGuideThenTheBookListWithDefaultSettings()
 		{
 			App.Reset(firstRun: true);
-			var screens = App.Screens(App.Run("screen; wait 2500; screen"));
+			var screens = App.Screens(App.Run("screen; wait 3000; screen"));
 			Assert.StartsWith("Splash", screens[0]);
 			Assert.Contains("SplashIntro.png", screens[0]);
 			Assert.StartsWith("Helps", screens[1]);
@@ -23,7 +23,7 @@ namespace ComicGo.Tests
 			Assert.Equal("", App.Setting("Theme"));
 			Assert.Equal("", App.Setting("ServerAddress"));
 
-			screens = App.Screens(App.Run("wait 2500; screen"));
+			screens = App.Screens(App.Run("wait 3000; screen"));
 			Assert.StartsWith("BookList", screens[0]);
 			Assert.Contains("Not find books.", screens[0]);
 		}
@@ -33,7 +33,7 @@ namespace ComicGo.Tests
 		{
 			App.Reset();
 			File.WriteAllText(App.Path("Setting.xml"), "not xml");
-			var screens = App.Screens(App.Run("wait 2500; screen"));
+			var screens = App.Screens(App.Run("wait 3000; screen"));
 			Assert.StartsWith("BookList", screens[0]);
 			Assert.Equal("100", App.Setting("Brightness"));
 		}

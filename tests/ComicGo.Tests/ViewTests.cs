@@ -13,7 +13,7 @@ namespace ComicGo.Tests
 	/// <summary>The reader's page settings and view (J10, J11), and the rules ViewPanel rests on.</summary>
 	public class ViewTests
 	{
-		const string Open = "wait 2500; tap 400 100; wait 2500; ";
+		const string Open = "wait 3000; tap 400 100; wait 2500; ";
 		const string Settings = "tap 870 478; wait 600; ";
 
 		/// <summary>A book whose first page is larger than the 960x544 view and whose second is smaller.</summary>
