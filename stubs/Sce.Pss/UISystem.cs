@@ -97,7 +97,6 @@ namespace Sce.Pss.HighLevel.UI
 					if (fed.Add(detector)) detector.Feed(touch, owner);
 		}
 
-		internal static double Now { get { return clock.Elapsed.TotalMilliseconds; } }
 	}
 
 	public class Scene
