@@ -96,7 +96,6 @@ namespace Sce.Pss.HighLevel.UI
 				foreach (var detector in owner.detectors.ToArray())
 					if (fed.Add(detector)) detector.Feed(touch, owner);
 		}
-
 	}
 
 	public class Scene
