@@ -73,6 +73,7 @@ namespace ComicGo {
             fileName = GlobalSetting.ListPath + realFilename;
             fileExt = Path.GetExtension(realFilename);
             settingFileName = GlobalSetting.ListPath + realFilename + settingFileExt;
+            cacheFolderName = GlobalSetting.CachePath + Path.GetFileNameWithoutExtension(realFilename) + "/";
 
 
             //如果是Setting檔則讀出原始檔名
@@ -470,6 +471,8 @@ namespace ComicGo {
                     Console.WriteLine("~ imageSize.width:{0} height:{1}", _imageSize.Width, _imageSize.Height);
                     
                     return _ret;
+                } catch (Sce.Pss.Core.GraphicsSystemException) {
+                    throw;
                 } catch (Exception e) {
                     Console.WriteLine("image.Decode() Err:" + e.Message);
                     Console.WriteLine("image.Decode() Err.GetBaseException():" + e.Source);

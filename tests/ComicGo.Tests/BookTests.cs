@@ -91,7 +91,7 @@ namespace ComicGo.Tests
 
 		[Theory]
 		[InlineData("no images", "File Open Failed", "Can't found any Image files.")]
-		[InlineData("too large", "Page Open Failed", "Can not open page:1")]
+		[InlineData("too large", "Image File Too Large", "System limit couse currently only supports maximum of 2000 pixels images.")]
 		[InlineData("broken", "File Open Failed", "Can not open file:")]
 		public void ABadBookEndsInItsDialogAndTheProgramGoesOn(string book, string title, string desc)
 		{
@@ -122,6 +122,18 @@ namespace ComicGo.Tests
 
 			book.Delete();
 			Assert.False(File.Exists(book.FileName) || File.Exists(book.SettingFileName) || Directory.Exists(book.CacheFolderName));
+		}
+
+		[Fact]
+		public void ABookMadeFromItsIniHasTheArchivesCacheFolderAndDeletingRemovesIt()
+		{
+			Book("book.zip");
+			var book = new ComicFile("book.zip");
+			var fromIni = new ComicFile(Path.GetFileName(book.SettingFileName));
+			Assert.Equal(book.FileName, fromIni.FileName);
+			Assert.Equal(book.CacheFolderName, fromIni.CacheFolderName);
+			fromIni.Delete();
+			Assert.False(Directory.Exists(book.CacheFolderName));
 		}
 
 		[Fact]
