@@ -98,15 +98,14 @@ namespace ComicGo.Tests
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 		}
 
-		/// <summary>Sends 64 KB every 100 ms of 4 MB; with stopAfter, stops the whole server after that many chunks.</summary>
-		static void Trickle(Server server, HttpListenerContext context, int stopAfter = int.MaxValue)
+		/// <summary>Sends 64 KB every 100 ms of 4 MB; with stopAfter, breaks the connection off after that many chunks.</summary>
+		static void Trickle(HttpListenerContext context, int stopAfter = int.MaxValue)
 		{
 			context.Response.ContentLength64 = 4 << 20;
 			var chunk = new byte[1 << 16];
 			for (int i = 0; i < 64; i++) {
 				if (i == stopAfter) {
 					context.Response.Abort();
-					server.Dispose();
 					return;
 				}
 				context.Response.OutputStream.Write(chunk, 0, chunk.Length);
@@ -149,7 +148,7 @@ namespace ComicGo.Tests
 			using (var server = new Server((s, context) => {
 				switch (context.Request.Url.AbsolutePath) {
 				case "/": Send(context, "<a href=\"a.zip\">a</a> <a href=\"sub/a.zip\">a</a> <a href=\"slow.zip\">slow</a>"); break;
-				case "/slow.zip": Trickle(s, context); break;
+				case "/slow.zip": Trickle(context); break;
 				default: Send(context, context.Request.Url.AbsolutePath); break;
 				}
 			})) {
@@ -181,7 +180,7 @@ namespace ComicGo.Tests
 			using (var server = new Server((s, context) => {
 				switch (context.Request.Url.AbsolutePath) {
 				case "/": Send(context, "<a href=\"gone.zip\">gone</a> <a href=\"stop.zip\">stop</a>"); break;
-				case "/stop.zip": Trickle(s, context, 4); break;
+				case "/stop.zip": Trickle(context, s.Count("/stop.zip") == 1 ? 4 : 0); break;
 				default: context.Response.StatusCode = 404; break;
 				}
 			})) {
