@@ -460,6 +460,7 @@ namespace ComicGo {
                     if (_imageSize.Width > imageMaxWidth ||
                         _imageSize.Height > imageMaxHeight) {
                         System.Console.WriteLine("Image size too large.");
+                        _ret.Dispose();
                         throw new Sce.Pss.Core.GraphicsSystemException("Image size too large.");
                     }
 
@@ -493,11 +494,11 @@ namespace ComicGo {
                     System.IO.Directory.CreateDirectory(CacheFolderName);
                 }
 
-                FileStream _fs = new FileStream(CacheFolderName + "/Cover.png", FileMode.OpenOrCreate);
-                Byte[] _t_ImageByte = imageByte;
-                _fs.Write(_t_ImageByte, 0, _t_ImageByte.Length);
-                _fs.Flush();
-                _fs.Close();
+                using (FileStream _fs = new FileStream(CacheFolderName + "/Cover.png", FileMode.OpenOrCreate)) {
+                    Byte[] _t_ImageByte = imageByte;
+                    _fs.Write(_t_ImageByte, 0, _t_ImageByte.Length);
+                    _fs.Flush();
+                }
             } catch (Exception e) {
                 Console.WriteLine("cover.Decode() Err:" + e.Message);
                 Console.WriteLine("cover.Decode() Err.GetBaseException():" + e.Source);

@@ -15,11 +15,11 @@ namespace ComicGo
 	public class CompressPackage
 	{
 		/* 压缩包文件地址 */
-		private static string filePath="";
+		private string filePath="";
 		/* 列表输出文件目录 */
-		private static string outputDir="";
+		private string outputDir="";
 		/* 出现错误的信息 */
-		private static string err="";
+		private string err="";
 
 		public CompressPackage (string file, string outdir="")
 		{
@@ -101,22 +101,20 @@ namespace ComicGo
 			Console.WriteLine("FileList()");
 			List<string> flist = new List<string>();
 			try{
-				Stream stream = File.OpenRead(filePath);
-				IArchive archive = ArchiveFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = true });
-				foreach(var archiveEntry in archive.Entries)  
-				{  
-					if(!archiveEntry.IsDirectory){
-						// 文件名
-						string fileName = archiveEntry.Key;
-						// 根据文件扩展名判断是否是图片
-						if(Regex.IsMatch(Path.GetExtension(fileName),@"^(.jpg|.bmp|.gif|.png)$", RegexOptions.IgnoreCase)){
-							flist.Add(fileName);
-						}
+				using (Stream stream = File.OpenRead(filePath))
+				using (IArchive archive = ArchiveFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = true })) {
+					foreach(var archiveEntry in archive.Entries)  
+					{  
+						if(!archiveEntry.IsDirectory){
+							// 文件名
+							string fileName = archiveEntry.Key;
+							// 根据文件扩展名判断是否是图片
+							if(Regex.IsMatch(Path.GetExtension(fileName),@"^(.jpg|.bmp|.gif|.png)$", RegexOptions.IgnoreCase)){
+								flist.Add(fileName);
+							}
+						}  
 					}  
-				}  
-				
-				archive.Dispose();
-				stream.Close();
+				}
 			}catch(Exception ex){
 				Console.WriteLine("ERROR: " + ex.Message);
 				flist.Clear();
@@ -135,24 +133,20 @@ namespace ComicGo
 			Console.WriteLine("RarFileList()");
 			List<string> flist = new List<string>();
 			try{
-				Stream stream = File.OpenRead(filePath);
-
-				RarArchive archive = RarArchive.Open(stream);
-				foreach(var archiveEntry in archive.Entries)
-				{
-					if(!archiveEntry.IsDirectory){
-						// 文件名
-						string fileName = archiveEntry.Key;
-						// 根据文件扩展名判断是否是图片
-						if(Regex.IsMatch(Path.GetExtension(fileName),@"^(.jpg|.bmp|.gif|.png)$", RegexOptions.IgnoreCase)){
-							flist.Add(fileName);
-						}
+				using (Stream stream = File.OpenRead(filePath))
+				using (RarArchive archive = RarArchive.Open(stream)) {
+					foreach(var archiveEntry in archive.Entries)
+					{
+						if(!archiveEntry.IsDirectory){
+							// 文件名
+							string fileName = archiveEntry.Key;
+							// 根据文件扩展名判断是否是图片
+							if(Regex.IsMatch(Path.GetExtension(fileName),@"^(.jpg|.bmp|.gif|.png)$", RegexOptions.IgnoreCase)){
+								flist.Add(fileName);
+							}
+						}  
 					}  
-				}  
-
-				archive.Dispose();
-				stream.Close();
-				stream.Dispose();
+				}
 				GC.Collect(0);
 			}catch(Exception ex){
 				Console.WriteLine("ERROR: " + ex.Message);
@@ -248,13 +242,21 @@ namespace ComicGo
 			List<string> mlist = list;
 
 			mlist.Sort((string x, string y) => {
+				// 先按所在目录排序
+				int dir = string.Compare(Path.GetDirectoryName(x), Path.GetDirectoryName(y));
+				if(dir != 0){
+					return dir;
+				}
 				string stx = Path.GetFileNameWithoutExtension(x);
 				string sty = Path.GetFileNameWithoutExtension(y);
-				// 如果文件名是数字，则按数字排序；
+				// 如果文件名是数字，则按数字排序，并排在其他文件名之前；
 				// 否者则按字母排序
 				int intx, inty;
-				if(int.TryParse(stx, out intx) && int.TryParse(sty, out inty)){
+				bool isNumx = int.TryParse(stx, out intx), isNumy = int.TryParse(sty, out inty);
+				if(isNumx && isNumy){
 					return intx.CompareTo(inty);
+				}else if(isNumx != isNumy){
+					return isNumx ? -1 : 1;
 				}else{
 					return x.CompareTo(y);
 				}
@@ -322,38 +324,35 @@ namespace ComicGo
 		/// <param name="newFilename">该printid存储到的文件名</param>
 		/// 
 		public byte[] UnRarFile(string filename, string newFilename=""){
-			Stream stream = File.OpenRead(filePath);
-			RarArchive archive = RarArchive.Open(stream);
-
-			foreach(var archiveEntry in archive.Entries)
-			{
-				if(!archiveEntry.IsDirectory){
-					// 文件名
-					string fileName = archiveEntry.Key;
-					if( fileName == filename){
-						try{
-							Console.WriteLine("@@streamSize:"+archiveEntry.Size);
-							string path = GlobalSetting.CachePath + Path.GetFileName(filename);
-							// 文件将写入至缓存目录下
-							archiveEntry.WriteToFile(path, new ExtractionOptions { Overwrite = true }); 
-							byte[] buffer = File.ReadAllBytes(path);
-							// 读取完毕后从硬盘中删除该文件
-							if (File.Exists(path)) {
-								File.Delete(path);
+			using (Stream stream = File.OpenRead(filePath))
+			using (RarArchive archive = RarArchive.Open(stream)) {
+				foreach(var archiveEntry in archive.Entries)
+				{
+					if(!archiveEntry.IsDirectory){
+						// 文件名
+						string fileName = archiveEntry.Key;
+						if( fileName == filename){
+							try{
+								Console.WriteLine("@@streamSize:"+archiveEntry.Size);
+								string path = GlobalSetting.CachePath + Path.GetFileName(filename);
+								// 文件将写入至缓存目录下
+								archiveEntry.WriteToFile(path, new ExtractionOptions { Overwrite = true }); 
+								byte[] buffer = File.ReadAllBytes(path);
+								// 读取完毕后从硬盘中删除该文件
+								if (File.Exists(path)) {
+									File.Delete(path);
+								}
+								
+								Console.WriteLine("return buffer!");
+								return buffer;
+							} catch (Exception ex) {
+								Console.WriteLine("UnRarFile() Err:"+ex.Message);
+								throw new FileLoadException ("Can't load Rar compress file.\n" + ex.Message);
 							}
-							
-							Console.WriteLine("return buffer!");
-							return buffer;
-						} catch (Exception ex) {
-							Console.WriteLine("UnRarFile() Err:"+ex.Message);
-							throw new FileLoadException ("Can't load Rar compress file.\n" + ex.Message);
 						}
-					}
-				}  
+					}  
+				}
 			}
-			
-			archive.Dispose();
-			stream.Close();
 			
 			return new byte[0];
 		}
@@ -369,38 +368,35 @@ namespace ComicGo
 			Console.WriteLine("RarFileList()");
 			List<string> flist = new List<string>();
 			try{
-				Stream stream = File.OpenRead(filePath);
-				
-				SharpCompress.Readers.Rar.RarReader reader = SharpCompress.Readers.Rar.RarReader.Open(stream, new ReaderOptions { LookForHeader = true, LeaveStreamOpen = false });
-				while(reader.MoveToNextEntry()){
-					var archiveEntry = reader.Entry;
-					if(!archiveEntry.IsDirectory){
-						// 文件名
-						string fileName = archiveEntry.Key;
-						if( fileName == filename){
-							string path = GlobalSetting.CachePath + Path.GetFileName(filename);
-							Stream fs = File.Create(path);
-							reader.WriteEntryTo(fs);
-							fs.Close();
-							
-							byte[] buffer = File.ReadAllBytes(path);
-							// 读取完毕后从硬盘中删除该文件
-							if (File.Exists(path)) {
-								File.Delete(path);
+				using (Stream stream = File.OpenRead(filePath))
+				using (SharpCompress.Readers.Rar.RarReader reader = SharpCompress.Readers.Rar.RarReader.Open(stream, new ReaderOptions { LookForHeader = true, LeaveStreamOpen = false })) {
+					while(reader.MoveToNextEntry()){
+						var archiveEntry = reader.Entry;
+						if(!archiveEntry.IsDirectory){
+							// 文件名
+							string fileName = archiveEntry.Key;
+							if( fileName == filename){
+								string path = GlobalSetting.CachePath + Path.GetFileName(filename);
+								using (Stream fs = File.Create(path)) {
+									reader.WriteEntryTo(fs);
+								}
+								
+								byte[] buffer = File.ReadAllBytes(path);
+								// 读取完毕后从硬盘中删除该文件
+								if (File.Exists(path)) {
+									File.Delete(path);
+								}
+								
+								Console.WriteLine("return buffer!");
+								return buffer;
 							}
-							
-							Console.WriteLine("return buffer!");
-							return buffer;
-						}
+						}  
 					}  
-				}  
-				
-				reader.Dispose();
-				stream.Close();
-				stream.Dispose();
+				}
 				GC.Collect(0);
 			}catch(Exception ex){
 				Console.WriteLine("UnRarFile1() Err:"+ex.Message);
+				throw new FileLoadException ("Can't load Rar compress file.\n" + ex.Message);
 			}
 			
 			return new byte[0];
@@ -413,35 +409,35 @@ namespace ComicGo
 		/// <param name="newFilename">文件名存储到的文件名</param>
 		public byte[] UnCompress(string filename, string newFilename=""){
 			
-			Stream stream = File.OpenRead(filePath);
-			IArchive archive = ArchiveFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = false });
-			
-			MemoryStream ms = new MemoryStream ();
-			
-			foreach(var archiveEntry in archive.Entries)  
-			{  
-				if(!archiveEntry.IsDirectory && archiveEntry.Size>=0 && archiveEntry.Key==filename){
-					// try catch 用于捕获解压文件中相应文件无法找到异常
-					try{ 
-						
-						string path = GlobalSetting.CachePath + Path.GetFileName(filename);
+			using (Stream stream = File.OpenRead(filePath))
+			using (IArchive archive = ArchiveFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = false })) {
+				MemoryStream ms = new MemoryStream ();
+				
+				foreach(var archiveEntry in archive.Entries)  
+				{  
+					if(!archiveEntry.IsDirectory && archiveEntry.Size>=0 && archiveEntry.Key==filename){
+						// try catch 用于捕获解压相应文件时的异常
+						try{ 
+							
+							string path = GlobalSetting.CachePath + Path.GetFileName(filename);
 
-						archiveEntry.WriteToFile(path);
-						
-						byte[] buffer = File.ReadAllBytes(path);
-						// 读取完毕后从硬盘中删除该文件
-						if (File.Exists(path)) {
-							File.Delete(path);
+							archiveEntry.WriteToFile(path);
+							
+							byte[] buffer = File.ReadAllBytes(path);
+							// 读取完毕后从硬盘中删除该文件
+							if (File.Exists(path)) {
+								File.Delete(path);
+							}
+							
+							Console.WriteLine("return buffer!");
+							return buffer;
+						}catch(Exception ex){
+							Console.WriteLine(ex.Message);
+							throw new FileLoadException ("Can't load compress file.\n" + ex.Message);
 						}
-						
-						Console.WriteLine("return buffer!");
-						return buffer;
-					}catch(Exception ex){
-						Console.WriteLine(ex.Message);
-						continue;
-					}
+					}  
 				}  
-			}  
+			}
 			
 			return new byte[0];
 			
@@ -457,18 +453,17 @@ namespace ComicGo
 			ZipConstants.DefaultCodePage = 65001;// UTF-8
 			
 			Console.WriteLine("UnZipFile: "+filename);
-			ZipFile zipfile = new ZipFile(filePath);
-			ZipEntry entry = zipfile.GetEntry(filename);
-			
-			if(entry.IsFile){
-				Stream strm = zipfile.GetInputStream(entry);
-				byte[] buffer = ReadStream(strm);
+			using (ZipFile zipfile = new ZipFile(filePath)) {
+				ZipEntry entry = zipfile.GetEntry(filename);
 				
-				strm.Dispose();
-				zipfile.Close();
-				
-				Console.WriteLine("return buffer!");
-				return buffer;
+				if(entry != null && entry.IsFile){
+					using (Stream strm = zipfile.GetInputStream(entry)) {
+						byte[] buffer = ReadStream(strm);
+						
+						Console.WriteLine("return buffer!");
+						return buffer;
+					}
+				}
 			}
 			
 			return new byte[0];
