@@ -235,6 +235,7 @@ namespace ComicGo
                         if (Enabled)
                         {
                             State = ButtonState.Normal;
+                            return;
                         }
 					}
 				}

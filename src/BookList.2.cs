@@ -445,6 +445,11 @@ namespace ComicGo
 			BookList_MenuList menuList = (BookList_MenuList)animationButton.Parent;
 			menuList.Hide();
 			
+			if(scene.Busy)
+			{
+				return;
+			}
+			
 			ComicGo.Helps helps = new Helps();
 			UISystem.SetScene(helps);
 			BookList.Dispose();

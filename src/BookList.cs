@@ -31,6 +31,7 @@ namespace ComicGo
 		private bool isBusy;
 		private TimeSpan busyTimer;//Create lock for File Information 
 		private int busyTimeout = 20000;//20 seconds to timeout
+		private object fileListLock = new object();//FileList, SelectList & listItem are rebuilt on a worker thread
 
 
 		
@@ -415,7 +416,7 @@ namespace ComicGo
 			}	
 			Busy = true;
 			AsyncRefreshFileListHandler refreshHandler = new AsyncRefreshFileListHandler(RefreshFileList);
-			refreshHandler.BeginInvoke(new AsyncCallback(RefreshFileListComplete), new object());
+			refreshHandler.BeginInvoke(new AsyncCallback(RefreshFileListComplete), refreshHandler);
 		}
 		
 		//switch to download page
@@ -532,22 +533,25 @@ namespace ComicGo
 			}
 			
 			
-			if(FileList.Count > 0){
-				FileList.Clear();
-			}
-			
-			if(SelectList.Count > 0){
-				SelectList.Clear();
-			}
-			
-			List<bool> templist = new List<bool>();
-		FileList = GetFileList (GlobalSetting.ListPath);
-			for (int i = 0 ; i < FileList.Count ; i++) {
-				templist.Add(false);
+			lock (fileListLock) {
+				if(FileList.Count > 0){
+					FileList.Clear();
+				}
 				
-				listItem.Add(null);
+				if(SelectList.Count > 0){
+					SelectList.Clear();
+				}
+				
+				List<bool> templist = new List<bool>();
+				FileList = GetFileList (GlobalSetting.ListPath);
+				listItem.Clear();
+				for (int i = 0 ; i < FileList.Count ; i++) {
+					templist.Add(false);
+					
+					listItem.Add(null);
+				}
+				SelectList = templist;
 			}
-			SelectList = templist;
 			Console.WriteLine("RefreshFileList");
 			Busy=false;
 
@@ -558,6 +562,12 @@ namespace ComicGo
 		
 		private void RefreshFileListComplete(IAsyncResult result)
 		{
+			try {
+				((AsyncRefreshFileListHandler)result.AsyncState).EndInvoke(result);
+			} catch (Exception ex) {
+				Console.WriteLine("RefreshFileList Err:" + ex);
+				Busy = false;
+			}
 		}
 		
 		public List<bool> SelectList{
@@ -635,13 +645,15 @@ namespace ComicGo
 		//reset list panel & Screen Busy Mode
 		protected override void OnUpdate(float elapsedTime)
 		{
-			if(listPanel.Sections!=null &&   FileList.Count != listPanel.Sections.AllItemCount){
-				ListSectionCollection listSectionCollection_11;
-				listSectionCollection_11 = new ListSectionCollection();
-				listSectionCollection_11.Add(new ListSection("/Document", FileList.Count));
-				listPanel.Sections = listSectionCollection_11;
+			lock (fileListLock) {
+				if(listPanel.Sections!=null &&   FileList.Count != listPanel.Sections.AllItemCount){
+					ListSectionCollection listSectionCollection_11;
+					listSectionCollection_11 = new ListSectionCollection();
+					listSectionCollection_11.Add(new ListSection("/Document", FileList.Count));
+					listPanel.Sections = listSectionCollection_11;
+				}
+				base.OnUpdate(elapsedTime);
 			}
-			base.OnUpdate(elapsedTime);
 			if (Busy == true)
 			{
 				Thread.Sleep(33);

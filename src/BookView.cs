@@ -384,6 +384,10 @@ namespace ComicGo
 		private void CreatPageList()
 		{
 			Busy = true;
+			// before Open() clears Busy, so OnUpdate never opens page 1 over the last read page
+			if (comicFile.LastReadPage > 0) {
+				lastPage = comicFile.LastReadPage;
+			}
 			if (!Open ()) {
 				Busy = false;
 				popDialog.Close.Enabled = true;
@@ -391,9 +395,6 @@ namespace ComicGo
 				popDialog.Desc.Text = UIStringTable.Get (UIStringID.Can_not_open_file) + comicFile.FileName;
 				popDialog.Show ();
 				return;
-			}
-			if (comicFile.LastReadPage > 0) {
-				lastPage = comicFile.LastReadPage;
 			}
 
 		}
@@ -403,6 +404,12 @@ namespace ComicGo
 		private void CreatPageList_Complete (IAsyncResult result)
 		{
 			Console.WriteLine ("CreatPageList_Complete()");
+			try {
+				((AsyncCreatPageList)result.AsyncState).EndInvoke (result);
+			} catch (Exception ex) {
+				Console.WriteLine ("CreatPageList() Err:" + ex);
+				Busy = false;
+			}
 		}
 
 
@@ -766,7 +773,7 @@ namespace ComicGo
 		}
 
 		public float pageHeight {
-			get { return this.viewPanel.PanelWidth; }
+			get { return this.viewPanel.PanelHeight; }
 		}
 
 		public Vector2 pageDefaultPosition {
@@ -789,7 +796,7 @@ namespace ComicGo
 				popError.Hide();
 			}
 			Busy = true;
-			Image image;
+			Image image = null;
 			int autoScale = GlobalSetting.AutoScale;
 
 
@@ -801,11 +808,6 @@ namespace ComicGo
 				Console.WriteLine("openPage image.Size.width:{0} height:{1}", image.Size.Width,image.Size.Height);
 
 				viewPanel.UpdateTexture (image, GlobalSetting.Align, autoScale, LastAngle);
-
-				if (null != image)
-				{
-					image.Dispose();
-				}
 
 				System.GC.Collect (0);
 				System.GC.WaitForPendingFinalizers ();
@@ -828,6 +830,10 @@ namespace ComicGo
 				// Unexpected, but try to clean memory
 				System.GC.Collect (0);
 			} finally {
+				if (null != image)
+				{
+					image.Dispose();
+				}
 				if (comicFile.Busy) {
 					comicFile.Busy = false;
 				}

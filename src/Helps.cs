@@ -39,6 +39,8 @@ namespace ComicGo
 			
 			if (LanguageChinese) {
 				tips.Image = new ImageAsset ("/Application/assets/Help/HelpNextPage_CN.png");
+			} else {
+				tips.Image = new ImageAsset ("/Application/assets/Help/HelpNextPage.png");
 			}
 		}
 		private void closeAction (object sender, TouchEventArgs eventArgs)
@@ -138,6 +140,7 @@ namespace ComicGo
 						if(hp.BG.Image != null){
 							hp.BG.Image.UnloadFromCache();
 							hp.BG.Image.Dispose();
+							hp.BG.Image = null;
 						}
 					}
 				}

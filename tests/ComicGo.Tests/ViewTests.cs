@@ -182,6 +182,10 @@ namespace ComicGo.Tests
 			Assert.Equal(544 - 1600, view.PanelY);
 			Assert.Equal(-240, Body.Position.X);
 			Assert.Equal(-544, Body.Position.Y);   // the 2D engine's y runs up from the view's top
+			view.Angle = ViewPanel.ANGLE180;   // turned about its origin, the page's far corner is drawn at the panel's
+			Drag(300, 200);
+			Assert.Equal(view.PanelX + 1200, Body.Position.X);
+			Assert.Equal(-view.PanelY, Body.Position.Y);
 		}
 
 		[Fact]
@@ -204,6 +208,8 @@ namespace ComicGo.Tests
 			Pinch(0.05f);
 			Assert.Equal(0.5f, view.Scale);
 			Assert.Equal((960 - 600) / 2f, view.PanelX);   // a page narrower than the view is centred
+			view.UpdateTexture(new Image(Books.Png(1200, 1600)), 1, 2, ViewPanel.ANGLE0);   // the next page drops the zoom
+			Assert.Equal(fit, view.Scale, 4);
 		}
 
 		[Fact]

@@ -243,9 +243,6 @@ namespace Sce.Pss.HighLevel.UI
 				// Also resets scale to the default for the current angle by writing the field,
 				// which bypasses the Scale setter and its layout; callers run InitCoordinate
 				// afterwards.
-				if (this.defaultScale == value)
-					return;
-
 				this.defaultScale = value;
 				this.scale = chooseScaleByAngle(this.Angle);
 			}
@@ -471,13 +468,13 @@ namespace Sce.Pss.HighLevel.UI
 			}
 			set {
 				// Does nothing unless the panel is wider than the view. Otherwise it clamps to
-				// [Width - panel.Width, 0], writes that value straight to the sprite X, and moves
-				// the scroll bar.
+				// [Width - panel.Width, 0], writes that value to the sprite X through calBodyX, and
+				// moves the scroll bar.
 				if (this.Width < this.panel.Width) {
 					float tPanelX = Clamp (value, this.Width - this.panel.Width, 0);
 
 					this.panel.X = tPanelX;
-					this.body.Position = new Vector2 (tPanelX ,this.body.Position.Y);
+					this.body.Position = new Vector2 (calBodyX(tPanelX) ,this.body.Position.Y);
 
 					this.scrollBarH.BarPosition = -this.panel.X;
 				}
@@ -543,8 +540,8 @@ namespace Sce.Pss.HighLevel.UI
 		/// <param name="newX">New x.</param>
 		private float calBodyX(float newX){
 			// Turns a panel X into a sprite X for the current orientation. At 0° they are equal;
-			// at 90°/270° the sprite is moved right by the scaled texture height; at 180° the
-			// expression reduces to this.Height × Scale. Any other angle gives 0.
+			// at 90°/270° the sprite is moved right by the scaled texture height; at 180° by the
+			// scaled texture width. Any other angle gives 0.
 			float tBodyX = 0.0f;
 			float width = body.TextureInfo.TextureSizef.X;
 			float height = body.TextureInfo.TextureSizef.Y;
@@ -557,7 +554,7 @@ namespace Sce.Pss.HighLevel.UI
 				tBodyX = newX + height * this.Scale;
 			}else if(angle == ANGLE180){
 				// move left from x = 0
-				tBodyX = newX + (this.Height - height + height) * this.Scale;
+				tBodyX = newX + width * this.Scale;
 			}
 
 			return tBodyX;
@@ -583,7 +580,7 @@ namespace Sce.Pss.HighLevel.UI
 				// move left width = body.TextureInfo.TextureSizef.X
 				tBodyY = -newY + -width * this.Scale;
 			}else if(angle == ANGLE180){
-				tBodyY = -newY + (this.Height - height + height) * this.Scale;
+				tBodyY = -newY;
 			}else{
 				tBodyY = 0.0f;
 			}
