@@ -67,6 +67,7 @@ namespace ComicGo
 	int nowDownloadIndex = -1;
 	public List<Download_ListItemObject> listItem = new List<Download_ListItemObject>();
 	List<Download_ListItem.DownloadState> listItemState = new List<Download_ListItem.DownloadState>();
+	object fileListLock = new object();//FileList & listItem are filled on a worker thread
  
 
 	private delegate void AsyncAnalysisFileListHandler(string str);
@@ -329,11 +330,12 @@ namespace ComicGo
 		{
 		    if(request != null)
 		    {
+			try { request.EndGetResponse(ar).Close(); } catch (Exception) { }
 			request = null;
 		    }
 			return;
 		}
-		HttpWebResponse response;
+		HttpWebResponse response = null;
 	     	
 		HttpStatusCode susess = HttpStatusCode.OK;
 
@@ -365,8 +367,9 @@ namespace ComicGo
 			return;  
 		    }			
 		}  
-		catch (WebException we)  
+		catch (Exception we)  
 		{  
+		    if(response != null) response.Close();
 		    popDialog.Title.Text = UIStringTable.Get(UIStringID.Connect_Failure);
 		    popDialog.Desc.Text =UIStringTable.Get(UIStringID.Cant_connect_server)+"\n"+UIStringTable.Get(UIStringID.ErrorDetail)+we.Message;								
 		    popDialog.Show();	
@@ -392,10 +395,12 @@ namespace ComicGo
 		{  
 			if(Busy==false)
 			{
-				FileList.Clear();
-				SelectList.Clear();		
-				listItem.Clear();
-				listItemState.Clear();
+				lock (fileListLock) {
+					FileList.Clear();
+					SelectList.Clear();		
+					listItem.Clear();
+					listItemState.Clear();
+				}
 				GC.Collect(0);
 				return;
 			}
@@ -411,23 +416,25 @@ namespace ComicGo
 				FileType = tmp[tmp.Length-1];
 		         	if(Regex.IsMatch(FileType,@"^(zip|rar|epub)$",System.Text.RegularExpressions.RegexOptions.IgnoreCase )){
 					Console.WriteLine(addr+" Check!");
-					FileList.Add(addr);
+					lock (fileListLock) {
+						FileList.Add(addr);
 
-					SelectList.Add(false);
-					listItem.Add(new Download_ListItemObject());
-					listItemState.Add(Download_ListItem.DownloadState.Normal);	
+						SelectList.Add(false);
+						listItem.Add(new Download_ListItemObject());
+						listItemState.Add(Download_ListItem.DownloadState.Normal);	
 
 
-					var newItem = listItem[listItem.Count-1];
-					newItem.Index = listItem.Count-1;
-					newItem.Title = FileList[listItem.Count-1];
-					string info = "";
-					newItem.Info = info;
-					newItem.Progress = 0.0f;
-					newItem.TotalFileSize  = 0;
-					newItem.CurrentDownloadSize = 0;
-					newItem.DownloadURL = httpAddress+"/"+FileList[listItem.Count-1];
-					newItem.State = listItemState[listItem.Count-1];	
+						var newItem = listItem[listItem.Count-1];
+						newItem.Index = listItem.Count-1;
+						newItem.Title = FileList[listItem.Count-1];
+						string info = "";
+						newItem.Info = info;
+						newItem.Progress = 0.0f;
+						newItem.TotalFileSize  = 0;
+						newItem.CurrentDownloadSize = 0;
+						newItem.DownloadURL = httpAddress+"/"+FileList[listItem.Count-1];
+						newItem.State = listItemState[listItem.Count-1];	
+					}
 				}	
 			}  
 			catch(Exception e)  
@@ -480,14 +487,16 @@ namespace ComicGo
 			
         protected override void OnUpdate (float elapsedTime) {
 
-		if(listPanel.Sections != null)
-		{
-			if(FileList.Count != listPanel.Sections.AllItemCount){
-				listPanel.Sections = new ListSectionCollection {
-					new ListSection(httpAddress, FileList.Count),
-					
-				};                	
-			} 
+		lock (fileListLock) {
+			if(listPanel.Sections != null)
+			{
+				if(FileList.Count != listPanel.Sections.AllItemCount){
+					listPanel.Sections = new ListSectionCollection {
+						new ListSection(httpAddress, FileList.Count),
+						
+					};                	
+				} 
+			}
 		}
 
 
@@ -497,7 +506,7 @@ namespace ComicGo
 			if(caclBusyTimeout(busyTimer,new TimeSpan(DateTime.Now.Ticks)))
 			{
 				Busy = false;																		
-				if(downloadErrorRetry > 0 )
+				if(downloadErrorRetry > 0 && nowDownloadItem != null)
 				{
 					RetryDownload();
 				}
@@ -553,7 +562,9 @@ namespace ComicGo
 		
 		CheckQueue();
 		UpdateListPanelItem();		
-		base.OnUpdate (elapsedTime);
+		lock (fileListLock) {
+			base.OnUpdate (elapsedTime);
+		}
 		 
 
 	}
@@ -856,7 +867,7 @@ namespace ComicGo
 	    nowDownloadItem.Progress = pr;
 	    nowDownloadItem.CurrentDownloadSize = e.CurrentFileSize;
 	    nowDownloadItem.TotalFileSize = e.TotalFileSize;
-	    nowDownloadItem.Info = "["+(float)(e.CurrentFileSize/1024/1024)+"M/"+(float)(e.TotalFileSize/1024/1024)+"M]";
+	    nowDownloadItem.Info = "["+(float)e.CurrentFileSize/1024/1024+"M/"+(float)e.TotalFileSize/1024/1024+"M]";
 
 		UpdateNowDownloadItem();
 	}
@@ -1063,16 +1074,16 @@ namespace ComicGo
 		  if (Directory.Exists(strPath))
 		  {
 			  string[] dirs = Directory.GetDirectories(strPath);
-			  string[] files = Directory.GetFileSystemEntries(strPath);
+			  string[] files = Directory.GetFiles(strPath);
 		
 			  foreach (string fl in files)
 			  {
-				File.Delete(strPath+GetFileName(fl));
+				File.Delete(strPath+System.IO.Path.GetFileName(fl));
 
 			  }
 			  foreach (string dir in dirs)
 			  {
-				Directory.Delete(strPath+System.IO.Path.GetDirectoryName(dir),true);
+				Directory.Delete(strPath+System.IO.Path.GetFileName(dir),true);
 			  }
 	          
 		  }

@@ -365,10 +365,10 @@ namespace ComicGo
 		public string Title {
 			get { return title.Text; }
 			set {
-				if (title.Text == System.Web.HttpUtility.UrlDecode(value)) {
+				if (title.Text == value) {
 					return;
 				}
-				title.Text = System.Web.HttpUtility.UrlDecode(value); }
+				title.Text = value; }
 		}
 		string infoText;
 		public string Info {
@@ -562,10 +562,6 @@ namespace ComicGo
 			DownloadFiles scene = (DownloadFiles)UISystem.CurrentScene;
 			AnimationButton item = (AnimationButton)sender;
 			Download_ListItem listItem = (Download_ListItem)item.Parent;
-			
-			download.ButtonAction += DownloadAction;
-			retry.ButtonAction += DownloadAction;
-			cancel.ButtonAction += CancelAction;
 			
 			switch(State) {
 			case DownloadState.Normal:

@@ -73,7 +73,7 @@ namespace ComicGo
 		
 		public string Info {
 			get {
-				return info;
+				return this.infoText;
 			} 
 			set {
 				this.infoText = value;
@@ -119,7 +119,7 @@ namespace ComicGo
 		
 		public void Copy(Download_ListItemObject target)
 		{
-			this.Title = target.Title;
+			this.title = target.Title;
 			this.Info = target.InfoText;
 			this.Progress = target.Progress;
 			this.TotalFileSize = target.TotalFileSize;
@@ -130,7 +130,7 @@ namespace ComicGo
 		
 		public void Copy(Download_ListItem target)
 		{
-			this.Title = target.Title;
+			this.title = target.Title;
 			this.Info = target.InfoText;
 			this.Progress = target.Progress;
 			this.TotalFileSize = target.TotalFileSize;

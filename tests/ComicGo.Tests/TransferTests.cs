@@ -164,7 +164,7 @@ namespace ComicGo.Tests
 			Assert.Matches("^a_[A-Z0-9]{5}\\.zip$", Path.GetFileName(other));
 			Assert.Equal("/sub/a.zip", File.ReadAllText(other));
 
-			Assert.Matches("Label info \"Downloading  \\[\\d+M/4M\\]\"", screens[1]);
+			Assert.Matches("Label info \"Downloading  \\[\\d+(\\.\\d+)?M/4M\\]\"", screens[1]);
 			Assert.Contains("\"Attention\"", screens[2]);
 			Assert.Contains("Label info \"Download Cancel", screens[3]);
 			Assert.Empty(Directory.GetFiles(App.Path("Download")));
