@@ -783,8 +783,8 @@ namespace ComicGo
 
 		private float LastAngle
 		{
-			get { return Sce.Pss.HighLevel.GameEngine2D.Base.Math.Deg2Rad(GlobalSetting.LastAlign); }
-			set { GlobalSetting.LastAlign = (int)value; }
+			get { return Sce.Pss.HighLevel.GameEngine2D.Base.Math.Deg2Rad(GlobalSetting.LastAngle); }
+			set { GlobalSetting.LastAngle = (int)value; }
 		}
 
 		private void openPage()

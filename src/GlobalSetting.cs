@@ -315,11 +315,8 @@ namespace ComicGo
 			}
 		}
 		
-		/// <summary>
-		/// Despite its name, this property reads and writes the lastAngle field and the LastAngle
-		/// key.
-		/// </summary>
-		public static int LastAlign{
+		// LAST ANGLE
+		public static int LastAngle{
 			get{
 				return Instance.lastAngle;
 			}

@@ -14,11 +14,11 @@ namespace ComicGo.Tests
 			GlobalSetting.Init();
 			GlobalSetting.Theme = "Blue.png";
 			GlobalSetting.Brightness = 40;
-			GlobalSetting.LastAlign = 90;
+			GlobalSetting.LastAngle = 90;
 			GlobalSetting.Init();
 			Assert.Equal("Blue.png", GlobalSetting.Theme);
 			Assert.Equal(40, GlobalSetting.Brightness);
-			Assert.Equal(90, GlobalSetting.LastAlign);
+			Assert.Equal(90, GlobalSetting.LastAngle);
 			Assert.Equal("40", App.Setting("Brightness"));
 		}
 
