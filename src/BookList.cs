@@ -523,10 +523,9 @@ namespace ComicGo
 			Busy=true;
 			noBooks.Visible = false;
 			busyTimer = new TimeSpan(DateTime.Now.Ticks);
-			ListSectionCollection listSectionCollection1;
-			listSectionCollection1 = new ListSectionCollection();
-			listSectionCollection1.Add(new ListSection("/Document", FileList.Count));
-			listPanel.Sections = listSectionCollection1;
+			ListSectionCollection sections = new ListSectionCollection();
+			sections.Add(new ListSection("/Document", FileList.Count));
+			listPanel.Sections = sections;
 			
 			if (!Directory.Exists (GlobalSetting.ListPath) ) {
 				Directory.CreateDirectory (GlobalSetting.ListPath);
@@ -629,10 +628,10 @@ namespace ComicGo
 				string lastRead = String.Format("{0:yyyy-MM-dd HH:mm}", FileList[item.Index].LastReadTime);
 				
 			
-				double rep = FileList[item.Index].FileSize / 1024.0 / 1024.0;
+				double sizeMB = FileList[item.Index].FileSize / 1024.0 / 1024.0;
 				
 				//Book detail information
-				String info = UIStringTable.Get(UIStringID.Size) + ":" + Convert.ToDouble(rep).ToString("0.00") + "MB" 
+				String info = UIStringTable.Get(UIStringID.Size) + ":" + sizeMB.ToString("0.00") + "MB" 
 					+ " / " + UIStringTable.Get(UIStringID.Upload_Date) + ":" +created
 					+ " / " + UIStringTable.Get(UIStringID.Last_Read_Date) + ":" + lastRead;
 				
@@ -647,10 +646,9 @@ namespace ComicGo
 		{
 			lock (fileListLock) {
 				if(listPanel.Sections!=null &&   FileList.Count != listPanel.Sections.AllItemCount){
-					ListSectionCollection listSectionCollection_11;
-					listSectionCollection_11 = new ListSectionCollection();
-					listSectionCollection_11.Add(new ListSection("/Document", FileList.Count));
-					listPanel.Sections = listSectionCollection_11;
+					ListSectionCollection sections = new ListSectionCollection();
+					sections.Add(new ListSection("/Document", FileList.Count));
+					listPanel.Sections = sections;
 				}
 				base.OnUpdate(elapsedTime);
 			}

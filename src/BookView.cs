@@ -89,13 +89,13 @@ namespace ComicGo
 				Sce.Pss.Core.Imaging.FontStyle.Regular
 			);
 			back_.Style = ButtonStyle.Custom;
-			CustomButtonImageSettings imageSettingsclose_2 = new CustomButtonImageSettings();
-			imageSettingsclose_2.BackgroundNormalImage = new ImageAsset("/Application/assets/Back_1.png");
-			imageSettingsclose_2.BackgroundPressedImage = new ImageAsset("/Application/assets/Back_2.png");
+			CustomButtonImageSettings back_CustomImageSettings = new CustomButtonImageSettings();
+			back_CustomImageSettings.BackgroundNormalImage = new ImageAsset("/Application/assets/Back_1.png");
+			back_CustomImageSettings.BackgroundPressedImage = new ImageAsset("/Application/assets/Back_2.png");
 
-			imageSettingsclose_2.BackgroundDisabledImage = null;
-			imageSettingsclose_2.BackgroundNinePatchMargin = new NinePatchMargin(0, 0, 0, 0);
-			back_.CustomImage = imageSettingsclose_2;
+			back_CustomImageSettings.BackgroundDisabledImage = null;
+			back_CustomImageSettings.BackgroundNinePatchMargin = new NinePatchMargin(0, 0, 0, 0);
+			back_.CustomImage = back_CustomImageSettings;
 
 			// Add to BookView
 			RootWidget.AddChildLast(busyBox);

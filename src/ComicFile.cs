@@ -66,7 +66,7 @@ namespace ComicGo {
         private void loadSettingASFile() {
 
             string fileNameWithExtenssion = Path.GetFileNameWithoutExtension(fileName);
-            string pageName = Path.GetExtension(fileNameWithExtenssion);
+            string archiveExt = Path.GetExtension(fileNameWithExtenssion);
             string realFilename = fileNameWithExtenssion;
 
             //修正為原始檔名
@@ -77,7 +77,7 @@ namespace ComicGo {
 
 
             //如果是Setting檔則讀出原始檔名
-            if (string.IsNullOrEmpty(pageName) || !File.Exists(GlobalSetting.ListPath + realFilename)) {
+            if (string.IsNullOrEmpty(archiveExt) || !File.Exists(GlobalSetting.ListPath + realFilename)) {
                 //檔名錯誤則會導致無法判斷original檔
                 System.Console.WriteLine((SettingFileName + " don't exists!"));
 

@@ -337,7 +337,7 @@ namespace ComicGo
 		}
 		HttpWebResponse response = null;
 	     	
-		HttpStatusCode susess = HttpStatusCode.OK;
+		HttpStatusCode statusCode = HttpStatusCode.OK;
 
 		Stream rstr;
 		StreamReader sr;
@@ -346,7 +346,7 @@ namespace ComicGo
 		try  
 		{  
 		    response = (HttpWebResponse)request.EndGetResponse(ar);   
-		    susess = response.StatusCode;
+		    statusCode = response.StatusCode;
 		    
 		    rstr = response.GetResponseStream();
 		    sr = new StreamReader(rstr);
@@ -356,11 +356,11 @@ namespace ComicGo
 		    rstr.Close();
 		    response.Close();
 		    
-		    if(susess!=HttpStatusCode.OK)
+		    if(statusCode!=HttpStatusCode.OK)
 		    {
 			response.Close();
 			popDialog.Title.Text = UIStringTable.Get(UIStringID.File_List_Failer);
-			popDialog.Desc.Text =UIStringTable.Get(UIStringID.Can_not_get_file_list_form_server)+"\n"+UIStringTable.Get(UIStringID.ErrorDetail)+susess;								
+			popDialog.Desc.Text =UIStringTable.Get(UIStringID.Can_not_get_file_list_form_server)+"\n"+UIStringTable.Get(UIStringID.ErrorDetail)+statusCode;								
 			popDialog.Show();	
 			
 			Busy = false;
@@ -525,10 +525,10 @@ namespace ComicGo
 		}
 
 
-		if(popErrorDlalog && popError!=null)
+		if(showPopError && popError!=null)
 		{
 			MonitorDownloadTimeout = false;
-			popErrorDlalog = false;
+			showPopError = false;
 			popError.Show();
 		}
 
@@ -901,7 +901,7 @@ namespace ComicGo
 		popError.Title.Text = UIStringTable.Get(UIStringID.File_Download_Failed);
 		popError.Desc.Text = filename+UIStringTable.Get(UIStringID.Download_Failed);
 		popError.Detail.Text = UIStringTable.Get(UIStringID.ErrorDetail)+_exception;
-		popErrorDlalog = true;
+		showPopError = true;
 		try
 		{
 			//刪除檔案
@@ -915,7 +915,7 @@ namespace ComicGo
 		}	
 	}
 
-	bool popErrorDlalog = false;
+	bool showPopError = false;
 	void AsyncDownload_Complete(object sender,EventArgs e)
 	{	   
 	   
@@ -957,7 +957,7 @@ namespace ComicGo
 				popError.Title.Text = UIStringTable.Get(UIStringID.File_Download_Failed);
 				popError.Desc.Text = filename+UIStringTable.Get(UIStringID.Download_Failed);
 				popError.Detail.Text = UIStringTable.Get(UIStringID.ErrorDetail)+we;
-				popErrorDlalog = true;
+				showPopError = true;
 			}
 			finally
 			{
@@ -1042,26 +1042,26 @@ namespace ComicGo
 	{
 		int rep = _rep;
 		string str = string.Empty;
-		long num2 = DateTime.Now.Ticks + rep;
+		long time = DateTime.Now.Ticks + rep;
 		rep++;
-		Random random = new Random((int) (num2 & 0xffffffffL) | ((int) (num2 >> rep)));
+		Random random = new Random((int) (time & 0xffffffffL) | ((int) (time >> rep)));
 		for (int i = 0; i < codeCount; i++)
 		{
-			char ch;
-			int num = random.Next();
+			char next;
+			int t = random.Next();
 			if (i <= (codeCount % 2))
 			{
-				ch = (char) (0x41 + ((ushort) (num % 0x1a)));
+				next = (char) (0x41 + ((ushort) (t % 26)));
 			}
-			else if ((num % 2) == 0)
+			else if ((t % 2) == 0)
 			{
-				ch = (char) (0x30 + ((ushort) (num % 10)));
+				next = (char) (0x30 + ((ushort) (t % 10)));
 			}
 			else
 			{
-				ch = (char) (0x41 + ((ushort) (num % 0x1a)));
+				next = (char) (0x41 + ((ushort) (t % 26)));
 			}
-			str = str + ch.ToString();
+			str = str + next.ToString();
 		}
 		return str;
 	}

@@ -230,8 +230,8 @@ namespace ComicGo
 			this.HideEffect = new SlideOutEffect(this, 200, FourWayDirection.Down, SlideOutEffectInterpolator.Linear);
 			this.Showing += showingEvent;
 			this.Hidden += hiddenEvent;
-            PageSlider.ValueChanging +=pageSliderValueChang; 
-            PageSlider.ValueChanged += pageSliderValueChang;
+            PageSlider.ValueChanging +=pageSliderValueChanged; 
+            PageSlider.ValueChanged += pageSliderValueChanged;
 
             close = new AnimationButton(close_, true);
             this.AddChildLast(close);
@@ -261,7 +261,7 @@ namespace ComicGo
             Hide();
         }
 
-        private void pageSliderValueChang(object sender,SliderValueChangeEventArgs eventArgs)
+        private void pageSliderValueChanged(object sender,SliderValueChangeEventArgs eventArgs)
         {
             SyncTitlePage();
         }

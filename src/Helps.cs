@@ -17,7 +17,7 @@ namespace ComicGo
 {
 	public partial class Helps : Sce.Pss.HighLevel.UI.Scene
 	{
-		int pagePanelNum = 6;
+		int lastPageIndex = 6;
 		
 
 		public Helps ()
@@ -33,7 +33,7 @@ namespace ComicGo
 
 			LanguageChinese = CheckLanguageChinese();
 			
-			for (int i = 0; i <= pagePanelNum; i++) {
+			for (int i = 0; i <= lastPageIndex; i++) {
 				pagePanel.AddPage (new HelpPanel (getPanelURL (i)));
 			}
 			
@@ -69,7 +69,7 @@ namespace ComicGo
 					language = "_CN";
 				}
 				
-				for (int i = 0; i <= pagePanelNum; i++) {
+				for (int i = 0; i <= lastPageIndex; i++) {
 					ImageAsset.UnloadFromCache (getPanelURL (i));
 					if(pagePanel.GetPage (i) != null){
 						((HelpPanel)pagePanel.GetPage (i)).Dispose();
