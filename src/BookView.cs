@@ -304,7 +304,7 @@ namespace ComicGo
 			this.viewPanel.SetPosition(0, 0);
 			this.viewPanel.SetPosition(0, 0);
 			this.viewPanel.SetSize(960, 544);
-			this.viewPanel.Anchors = 0;
+			this.viewPanel.Anchors = Anchors.None;
 			this.viewPanel.Visible = true;
 
 			popDialog = new PopDialog();

@@ -570,7 +570,7 @@ namespace ComicGo
 	}
 	public void UpdateListPanelItem(){
 		if(Busy)return;
-		if(State != 0)return;
+		if(State != DownloadState.Queue)return;
 		if(listItem==null)return;
 		if(listItem.Count<1)return;
 		foreach (Widget widget in listPanel.Children) 
@@ -599,7 +599,7 @@ namespace ComicGo
 	}
 	public void UpdateNowDownloadItem(){
 		if(Busy)return;
-		if(State != 0)return;
+		if(State != DownloadState.Queue)return;
 		if(nowDownloadItem==null)return;
 		foreach (Widget widget in listPanel.Children) 
 		{

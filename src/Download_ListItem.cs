@@ -20,7 +20,7 @@ namespace ComicGo
 		Button cancel_;
 		Button download_;
 		
-		LayoutOrientation _currentLayoutOrientation = 0;
+		LayoutOrientation _currentLayoutOrientation = LayoutOrientation.Horizontal;
 		
 		void InitializeWidget ()
 		{

@@ -57,10 +57,7 @@ namespace Sce.Pss.HighLevel.UI
 		private bool horizontalScroll = true;
 		private bool verticalScroll = true;
 
-		/// <summary>
-		/// 1 is AlignRight.
-		/// </summary>
-		private int align = 1;
+		private int align = AlignRight;
 		private int autoScale;
 		/// <summary>
 		/// X is used at 0° and 180°, Y at 90° and 270° (see chooseScaleByAngle).
