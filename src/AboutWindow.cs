@@ -90,8 +90,7 @@ namespace ComicGo
         }
         public void SetWidgetLayout (LayoutOrientation orientation)
         {
-            LayoutOrientation currentLayoutOrientation = orientation;
-            switch (currentLayoutOrientation) {
+            switch (orientation) {
             case LayoutOrientation.Portrait:
                 this.SetPosition (0f, 0f);
                 this.SetSize (480f, 640f);
@@ -174,8 +173,7 @@ namespace ComicGo
         }
         private void onShowing (object sender, EventArgs e)
         {
-                    LayoutOrientation currentLayoutOrientation = this._currentLayoutOrientation;
-            switch (currentLayoutOrientation) {
+            switch (this._currentLayoutOrientation) {
             case LayoutOrientation.Portrait:
                 this.license.Visible = false;
                 break;
@@ -186,8 +184,7 @@ namespace ComicGo
         }
         private void onShown (object sender, EventArgs e)
         {
-            LayoutOrientation currentLayoutOrientation = this._currentLayoutOrientation;
-            switch (currentLayoutOrientation) {
+            switch (this._currentLayoutOrientation) {
             case LayoutOrientation.Portrait:
                 {
                     FadeInEffect m = new FadeInEffect ();
@@ -279,8 +276,7 @@ namespace ComicGo
 			BookList bookList = (BookList)UISystem.CurrentScene;
             TouchEventCollection touchEvents = eventArgs.TouchEvents;
 	  		TouchEvent primaryTouchEvent = touchEvents.PrimaryTouchEvent;
-            TouchEventType touchEventType = primaryTouchEvent.Type;
-            switch (touchEventType) {
+            switch (primaryTouchEvent.Type) {
             default:
                 return;
             case TouchEventType.Up:
@@ -307,8 +303,7 @@ namespace ComicGo
 		
 		private void tapEventHandler(object sender, Sce.Pss.HighLevel.UI.TapEventArgs e)
 		{
-			Sce.Pss.HighLevel.UI.Scene current = Sce.Pss.HighLevel.UI.UISystem.CurrentScene;
-			BookList bookList = (BookList)current;
+			BookList bookList = (BookList)Sce.Pss.HighLevel.UI.UISystem.CurrentScene;
 			bookList.SwitchTheme();
 		}
 

@@ -50,9 +50,7 @@ namespace ComicGo
 			#region SetSence
 			
 			graphics = new GraphicsContext (sceneWidth,sceneHeight, PixelFormat.Rgba, PixelFormat.Depth16, MultiSampleMode.Msaa2x);
-			uint height = 500;
-			uint width = 400;
-			Director.Initialize     (height, width, graphics);
+			Director.Initialize     (500, 400, graphics);
 			
 			
 			// Sets the default clear color.

@@ -324,7 +324,7 @@ namespace ComicGo
 		
 		//All Busy Process MUST be call this method to caclate timeout.
 		private bool caclBusyTimeout(TimeSpan before,TimeSpan now){
-			TimeSpan lapsedTime = now.Subtract(new TimeSpan(before.Ticks)) ;//calc
+			TimeSpan lapsedTime = now.Subtract(before) ;//calc
 			if (lapsedTime.TotalMilliseconds <= 0){
 				return false;
 			}

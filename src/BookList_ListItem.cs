@@ -420,7 +420,6 @@ namespace ComicGo
             BookList bookList = (BookList) UISystem.CurrentScene;
             AnimationButton clickedButton = (AnimationButton) sender;
             BookList_ListItem thisListItem = (BookList_ListItem)clickedButton.Parent;
-            ListPanel parent = (ListPanel)thisListItem.Parent;
             bookList.DeleteFiles(bookList.FileList[thisListItem.Index], GlobalSetting.ListPath);
             bookList.RefreshFileList();
         }

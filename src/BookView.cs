@@ -121,15 +121,11 @@ namespace ComicGo
 				base.DesignHeight = 960;
 				busyBox.SetPosition(245, 465);
 				busyBox.SetSize(48, 48);
-				busyBox.Anchors = ((Anchors)(((Anchors.Top | Anchors.Height)
-							| Anchors.Left)
-						| Anchors.Width));
+				busyBox.Anchors = Anchors.Top | Anchors.Height | Anchors.Left | Anchors.Width;
 				busyBox.Visible = true;
 				back_.SetPosition(24, 420);
 				back_.SetSize(214, 56);
-				back_.Anchors = ((Anchors)(((Anchors.Top | Anchors.Height)
-							| Anchors.Left)
-						| Anchors.Width));
+				back_.Anchors = Anchors.Top | Anchors.Height | Anchors.Left | Anchors.Width;
 				back_.Visible = true;
 				break;
 			}
@@ -139,14 +135,11 @@ namespace ComicGo
 				base.DesignHeight = 544;
 				busyBox.SetPosition(456, 248);
 				busyBox.SetSize(48, 48);
-				busyBox.Anchors = ((Anchors)(Anchors.Height
-						| Anchors.Width));
+				busyBox.Anchors = Anchors.Height | Anchors.Width;
 				busyBox.Visible = true;
 				back_.SetPosition(0, 462);
 				back_.SetSize(92, 82);
-				back_.Anchors = ((Anchors)(((Anchors.Top | Anchors.Height)
-							| Anchors.Left)
-						| Anchors.Width));
+				back_.Anchors = Anchors.Top | Anchors.Height | Anchors.Left | Anchors.Width;
 				back_.Visible = true;
 				break;
 			}
@@ -301,7 +294,6 @@ namespace ComicGo
 			this.viewPanel.VerticalScroll = true;
 			this.viewPanel.ScrollBarVisibility = ScrollBarVisibility.ScrollingVisible;
 			this.RootWidget.AddChildFirst(this.viewPanel);
-			this.viewPanel.SetPosition(0, 0);
 			this.viewPanel.SetPosition(0, 0);
 			this.viewPanel.SetSize(960, 544);
 			this.viewPanel.Anchors = Anchors.None;
@@ -636,7 +628,6 @@ namespace ComicGo
 		public void OpenFileList()
 		{
 			clearSpriteUV();
-			GraphicsContext graphics = UISystem.GraphicsContext;
 			BookList bookList = new BookList();
 			CrossFadeTransition transition = new CrossFadeTransition();
 			UISystem.SetScene(bookList, transition);
@@ -644,7 +635,6 @@ namespace ComicGo
 
 		private void CloseEventHandler(object sender, EventArgs e)
 		{
-			BookList bg = (BookList)UISystem.CurrentScene;
 			Console.WriteLine ("CloseEventHandler()");
 		}
 
@@ -701,8 +691,6 @@ namespace ComicGo
 		}
 
 		private void updatePageList_CallBack(IAsyncResult ar) {
-			AsyncGetPageList wapps = (AsyncGetPageList)ar.AsyncState;
-			ComicFile comicFile = this.comicFile;
 			Console.WriteLine ("updatePageList_CallBack ... OK");
 			Console.WriteLine ("Goto LoadFileSetting()");
 			comicFile.LoadFileSetting ();

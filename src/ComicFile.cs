@@ -495,8 +495,7 @@ namespace ComicGo {
                 }
 
                 using (FileStream _fs = new FileStream(CacheFolderName + "/Cover.png", FileMode.OpenOrCreate)) {
-                    Byte[] _t_ImageByte = imageByte;
-                    _fs.Write(_t_ImageByte, 0, _t_ImageByte.Length);
+                    _fs.Write(imageByte, 0, imageByte.Length);
                     _fs.Flush();
                 }
             } catch (Exception e) {
@@ -588,7 +587,7 @@ namespace ComicGo {
         //遞回刪除下層
         public Boolean DeleteDir(string strPath) {
             try {
-                strPath = (strPath.Trim()).ToString();
+                strPath = strPath.Trim();
                 if (Directory.Exists(strPath)) {
                     string[] strDirs = Directory.GetDirectories(strPath);
                     string[] strFiles = Directory.GetFiles(strPath);

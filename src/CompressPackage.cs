@@ -239,9 +239,7 @@ namespace ComicGo
 		/// <returns>The file list.</returns>
 		public List<string> SortFileList(List<string> list)
 		{
-			List<string> mlist = list;
-
-			mlist.Sort((string x, string y) => {
+			list.Sort((string x, string y) => {
 				// 先按所在目录排序
 				int dir = string.Compare(Path.GetDirectoryName(x), Path.GetDirectoryName(y));
 				if(dir != 0){
@@ -262,7 +260,7 @@ namespace ComicGo
 				}
 			});
 
-			return mlist;
+			return list;
 		}		
 		#endregion
 		
@@ -366,7 +364,6 @@ namespace ComicGo
 		/// 
 		public byte[] UnRarFile1(string filename, string newFilename=""){
 			Console.WriteLine("RarFileList()");
-			List<string> flist = new List<string>();
 			try{
 				using (Stream stream = File.OpenRead(filePath))
 				using (SharpCompress.Readers.Rar.RarReader reader = SharpCompress.Readers.Rar.RarReader.Open(stream, new ReaderOptions { LookForHeader = true, LeaveStreamOpen = false })) {
@@ -411,8 +408,6 @@ namespace ComicGo
 			
 			using (Stream stream = File.OpenRead(filePath))
 			using (IArchive archive = ArchiveFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = false })) {
-				MemoryStream ms = new MemoryStream ();
-				
 				foreach(var archiveEntry in archive.Entries)  
 				{  
 					if(!archiveEntry.IsDirectory && archiveEntry.Size>=0 && archiveEntry.Key==filename){

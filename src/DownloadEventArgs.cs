@@ -30,7 +30,7 @@ namespace ComicGo
 			this.currentFileSize = currentFileSize;
 			// Divides in double so the ratio isn't truncated before scaling: 1023 of 2048 bytes
 			// gives 49.95, which the int cast truncates to 49.
-			this.percentDone = (int)((double)currentFileSize / (double)totalFileSize * 100);
+			this.percentDone = (int)((double)currentFileSize / totalFileSize * 100);
 		}
 
 		public DownloadEventArgs(String state)

@@ -427,8 +427,7 @@ namespace ComicGo
 						var newItem = listItem[listItem.Count-1];
 						newItem.Index = listItem.Count-1;
 						newItem.Title = FileList[listItem.Count-1];
-						string info = "";
-						newItem.Info = info;
+						newItem.Info = "";
 						newItem.Progress = 0.0f;
 						newItem.TotalFileSize  = 0;
 						newItem.CurrentDownloadSize = 0;
@@ -840,8 +839,6 @@ namespace ComicGo
 	
 	void AsyncDownload_Progress(object sender,DownloadEventArgs e)
 	{
-	    FileDownloader _AsyncDownload = (FileDownloader)sender;
-
 	    if(nowDownloadItem==null)
 	    {
 		if(AsyncDownloader != null)
@@ -863,8 +860,7 @@ namespace ComicGo
 	    if(downloadErrorRetry < DownloadErrorRetryMax)
     	    	DownloadErrorRetry = DownloadErrorRetryMax;
 
-	    float pr = e.PercentDone/100f;
-	    nowDownloadItem.Progress = pr;
+	    nowDownloadItem.Progress = e.PercentDone/100f;
 	    nowDownloadItem.CurrentDownloadSize = e.CurrentFileSize;
 	    nowDownloadItem.TotalFileSize = e.TotalFileSize;
 	    nowDownloadItem.Info = "["+(float)e.CurrentFileSize/1024/1024+"M/"+(float)e.TotalFileSize/1024/1024+"M]";
@@ -919,8 +915,6 @@ namespace ComicGo
 	void AsyncDownload_Complete(object sender,EventArgs e)
 	{	   
 	   
-		FileDownloader _AsyncDownload = (FileDownloader)sender;
-		
 		MonitorDownloadTimeout = false;
 		if(nowDownloadItem==null)
 		{

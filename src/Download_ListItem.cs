@@ -559,10 +559,6 @@ namespace ComicGo
 		}
 		void ButtonAction(object sender, TouchEventArgs e)
 		{
-			DownloadFiles scene = (DownloadFiles)UISystem.CurrentScene;
-			AnimationButton item = (AnimationButton)sender;
-			Download_ListItem listItem = (Download_ListItem)item.Parent;
-			
 			switch(State) {
 			case DownloadState.Normal:
 				DownloadAction (sender, e);
@@ -592,9 +588,6 @@ namespace ComicGo
 		void DownloadAction(object sender, TouchEventArgs e)
 		{
 			DownloadFiles scene = (DownloadFiles)UISystem.CurrentScene;
-			AnimationButton item = (AnimationButton)sender;
-			Download_ListItem listItem = (Download_ListItem)item.Parent;
-			
 			
 			State = DownloadState.Queue;
 			if(scene.listItem[Index] != null) {

@@ -58,7 +58,6 @@ namespace ComicGo
 			}
 			set {
 				state = value;
-				DownloadFiles downloadFiles = (DownloadFiles)UISystem.CurrentScene;
 			}
 		}
 		

@@ -51,8 +51,7 @@ namespace ComicGo
             titleBg.ImageScaleType = ImageScaleType.NinePatch;
             titleBg.NinePatchMargin = new NinePatchMargin(1, 20, 1, 1);
             
-            UIColor titleTextColor = new UIColor(1.0f, 1.0f, 1.0f, 1.0f);
-            title.TextColor = titleTextColor;
+            title.TextColor = new UIColor(1.0f, 1.0f, 1.0f, 1.0f);
             title.Font = new Font(FontAlias.System, 26, FontStyle.Regular);
             title.LineBreak = LineBreak.Character;
             title.HorizontalAlignment = HorizontalAlignment.Center;
@@ -62,8 +61,7 @@ namespace ComicGo
             pageSlider.Value = 1;
             pageSlider.Step = 1;
 
-            UIColor LetsGoTextColor = new UIColor(1.0f, 1.0f, 1.0f, 1.0f);
-            letsGo_.TextColor = LetsGoTextColor;
+            letsGo_.TextColor = new UIColor(1.0f, 1.0f, 1.0f, 1.0f);
             letsGo_.TextFont = new Font(FontAlias.System, 25, FontStyle.Regular);
             letsGo_.Style = ButtonStyle.Custom;
             CustomButtonImageSettings letsGo_CustomImageSettings = new CustomButtonImageSettings();
@@ -73,8 +71,7 @@ namespace ComicGo
             letsGo_CustomImageSettings.BackgroundNinePatchMargin = new NinePatchMargin(42, 27, 42, 27);
             letsGo_.CustomImage = letsGo_CustomImageSettings;
 
-            UIColor pageTextColor = new UIColor(1.0f, 1.0f, 1.0f, 1.0f);
-            page.TextColor = pageTextColor;
+            page.TextColor = new UIColor(1.0f, 1.0f, 1.0f, 1.0f);
             page.Font = new Font(FontAlias.System, 32, FontStyle.Bold);
             page.LineBreak = LineBreak.Character;
             page.HorizontalAlignment = HorizontalAlignment.Center;

@@ -107,7 +107,6 @@ namespace ComicGo
 			GamePadData pad = UISystem.GamePadData;
 
 			
-			GamePadButtons pressedAll = pad.Buttons; 
 			GamePadButtons pressed = pad.ButtonsDown;
 			
 			if ((pressed & (GamePadButtons.Right|GamePadButtons.R)) != 0) {
@@ -154,8 +153,7 @@ namespace ComicGo
 			if(LanguageChinese){
 				language = "_CN";
 			}
-			string pngFile = "/Application/assets/Help/Help"+index+language+".png";
-			return pngFile;
+			return "/Application/assets/Help/Help"+index+language+".png";
 		}
 		
 		public bool CheckLanguageChinese(){

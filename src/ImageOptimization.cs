@@ -26,13 +26,11 @@ namespace ComicGo
             pageSprite.CenterSprite ();
             pageSprite.Quad.S = pageSprite.TextureInfo.TextureSizef;
             float angle = Sce.Pss.HighLevel.GameEngine2D.Base.Math.Deg2Rad (90f);
-            float angle2 = Sce.Pss.HighLevel.GameEngine2D.Base.Math.Deg2Rad (0f);
             pageSprite.Angle = angle;
         }
         public Stream BytesToStream(byte[] bytes)
         {
-            Stream stream = new MemoryStream(bytes);
-            return stream;
+            return new MemoryStream(bytes);
         }
     }
 }

@@ -27,8 +27,7 @@ namespace ComicGo
         }
         public void SetWidgetLayout (LayoutOrientation orientation)
         {
-            LayoutOrientation currentLayoutOrientation = orientation;
-            switch (currentLayoutOrientation) {
+            switch (orientation) {
             case LayoutOrientation.Portrait:
                 this.SetSize (1000f, 483f);
                 this.Anchors = Anchors.None;
@@ -58,8 +57,7 @@ namespace ComicGo
         public void InitializeDefaultEffect ()
         {
             {
-                LayoutOrientation currentLayoutOrientation = this._currentLayoutOrientation;
-                switch (currentLayoutOrientation) {
+                switch (this._currentLayoutOrientation) {
                 case LayoutOrientation.Portrait:
                     break;
                 default:
@@ -70,8 +68,7 @@ namespace ComicGo
         public void StartDefaultEffect ()
         {
             {
-                LayoutOrientation currentLayoutOrientation = this._currentLayoutOrientation;
-                switch (currentLayoutOrientation) {
+                switch (this._currentLayoutOrientation) {
                 case LayoutOrientation.Portrait:
                     break;
                 default:

@@ -43,8 +43,7 @@ namespace ComicGo
         }
         public void SetWidgetLayout (LayoutOrientation orientation)
         {
-            LayoutOrientation currentLayoutOrientation = orientation;
-            switch (currentLayoutOrientation) {
+            switch (orientation) {
             case LayoutOrientation.Portrait:
 				this.DesignWidth = 544f;
 				this.DesignHeight = 960f;
@@ -99,13 +98,10 @@ namespace ComicGo
         }
         private void onShowing (object sender, EventArgs e)
         {
-            LayoutOrientation currentLayoutOrientation = this._currentLayoutOrientation;
-			
         }
 
         private void onShown (object sender, EventArgs e)
         {
-            LayoutOrientation currentLayoutOrientation = this._currentLayoutOrientation;
         }
 		
 		public Splash()

@@ -365,7 +365,7 @@ namespace Sce.Pss.HighLevel.UI
 				// 0 (no dimming), 50 gives about 0.45, 0 gives about 0.91. A result above 1 or at
 				// or below -1 becomes 0, e.g. -20 gives 1.09, so 0. The getter returns this alpha,
 				// not the value that was set.
-				float temp = (float)(100 - value) / 100.0f;
+				float temp = (100 - value) / 100.0f;
 				temp = temp / 1.1f;
 
 				if (temp > 1.0f || temp <= -1.0f) {
@@ -1534,8 +1534,6 @@ namespace Sce.Pss.HighLevel.UI
 				this.InitCoordinate (this.Angle, false);
 
 				this.lastPinchScale = e.Scale;
-
-				Vector2 t = this.calPanelPos (this.panel, this.Angle, this.Width, this.Height, this.align);
 
 				if (this.isHorizontalScrollable ()) {
 					// Zooms about the view center: X' = W/2 - W/2·r + X·r. Example: W 960, X -200,
