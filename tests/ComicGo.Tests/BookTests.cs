@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ComicGo.Tests
 {
-	/// <summary>The book list and the reader (J2, J7, J8, J9, J12, J13).</summary>
+	/// <summary>The book list and the reader.</summary>
 	public class BookTests
 	{
 		static void Book(string fileName, int pageCount = 3)

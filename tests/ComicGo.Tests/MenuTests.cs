@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ComicGo.Tests
 {
-	/// <summary>The list's menu: management and delete, About and the themes, the user guide, the language (J3, J4, J5, J6, J17).</summary>
+	/// <summary>The list's menu: management and delete, About and the themes, the user guide, the language.</summary>
 	public class MenuTests
 	{
 		const string Menu = "tap 914 503; wait 500";

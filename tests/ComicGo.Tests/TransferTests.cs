@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ComicGo.Tests
 {
-	/// <summary>File Transfer (J14-J16) against HTTP servers the tests start on 127.0.0.1.</summary>
+	/// <summary>File Transfer against HTTP servers the tests start on 127.0.0.1.</summary>
 	public class TransferTests
 	{
 		const string Open = "wait 3500; tap 914 503; wait 800; tap 600 286; wait 1500; ";

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ComicGo.Tests
 {
-	/// <summary>The reader's page settings and view (J10, J11), and the rules ViewPanel rests on.</summary>
+	/// <summary>The reader's page settings and view, and the rules ViewPanel rests on.</summary>
 	public class ViewTests
 	{
 		const string Open = "wait 3000; tap 400 100; wait 2500; ";
